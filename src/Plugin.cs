@@ -46,7 +46,7 @@ namespace ParryStrike
             // Clears the static window first so no stale state survives after the patches are
             // removed.
             ParryWindow.Close();
-            Harmony?.UnpatchSelf();
+            Harmony?.UnpatchAll(Guid);
         }
 
         internal static void ReportParry(string attackerName, float prevented)
